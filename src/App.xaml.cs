@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace らくらん茶
+{
+    public partial class App : Application
+    {
+    }
+}
