@@ -69,16 +69,16 @@ namespace らくらん茶
         private void SetButtonContent(DependencyObject parent)
         {
             // Buttons take items in depth-first logical-tree order: the first button found gets
-            // item 0, the second item 1. There must be at least as many items as buttons reached.
+            // item 0, the second item 1. Buttons beyond the last item get none.
             foreach (var child in LogicalTreeHelper.GetChildren(parent))
             {
                 if (child is Button button)
                 {
                     // すべてのButtonに対して処理
-                    if (AppItems.Count == 0)
+                    if (appIDCounter >= AppItems.Count)
                     {
-                        // With no items every button keeps its XAML content. The return ends only
-                        // this level, so later branches reach the same check.
+                        // Once the items run out, the remaining buttons keep their XAML content. The
+                        // return ends only this level, so later branches reach the same check.
                         return;
                     }
 
@@ -211,6 +211,7 @@ namespace らくらん茶
                     // The started program inherits this as its working directory. It stays changed
                     // afterwards, so the relative SettingsFile resolves here until SettingsWindow
                     // resets it.
+                    appPath = Path.GetFullPath(appPath); // 相対パスは移動前のカレントディレクトリで解決する
                     Environment.CurrentDirectory = Path.GetDirectoryName(appPath);
 
                     Process.Start(appPath, parameters);

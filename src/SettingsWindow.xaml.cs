@@ -156,13 +156,14 @@ namespace らくらん茶
         /// <param name="e"></param>
         private void ItemDelete_Click(object sender, RoutedEventArgs e)
         {
-            // SelectedIndex is -1 with no row selected; the upper bound guards the indexer.
+            // SelectedIndex is -1 with no row selected; the upper bound leaves out the new-row
+            // placeholder at the end.
             if (SettingsDataGrid.SelectedIndex < 0 || SettingsDataGrid.SelectedIndex >= AppItems.Count)
             {
                 return; // 行が選択されていない場合は何もしない
             }
 
-            AppLauncherItem selectedItem = AppItems[SettingsDataGrid.SelectedIndex];
+            AppLauncherItem selectedItem = (AppLauncherItem)SettingsDataGrid.SelectedItem;
             
             // The row is blanked instead of removed, so later items keep their positions and thus
             // their buttons in the main window. It saves as "[]" with empty values and reloads as
